@@ -175,7 +175,7 @@ namespace Penabled_Installer
         {
             uint devStatus = 0;
                     
-                    devStatus = DevUpdate(hwID, @"InstFiles\penabled.inf");
+                    devStatus = DevUpdate(hwID, Path.Combine("InstFiles", "penabled.inf"));
 
                     //If we are successful we want to place ourselves in the windows directory. This is so that if another
                     //uninstaller is found (i.e. better one) we can switch the uninstaller.
@@ -184,12 +184,12 @@ namespace Penabled_Installer
                     {
 
                         string windir = System.Environment.GetEnvironmentVariable("windir");
-                        string tabletWindir = windir + @"\System32\wtablet\Penabled";
+                        string tabletWindir = Path.Combine(windir, "System32", "wtablet", "Penabled");
 
                         Directory.CreateDirectory(tabletWindir);
 
-                        File.Copy("Setup.exe", tabletWindir + @"\uninst.exe", true);
-                        File.Copy("PenInst.dll", tabletWindir + @"\PenInst.dll", true);
+                        File.Copy("Setup.exe", Path.Combine(tabletWindir, "uninst.exe"), true);
+                        File.Copy("PenInst.dll", Path.Combine(tabletWindir, "PenInst.dll"), true);
 
                         //Place ourselves in the UninstallerPath.
                         RegistryKey newUninstallReg = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\IxnetecPenabled");
@@ -208,7 +208,7 @@ namespace Penabled_Installer
 
             uint devStatus = 0;
 
-            devStatus = DevInstall(hwID, @"InstFiles\penabled.inf");
+            devStatus = DevInstall(hwID, Path.Combine("InstFiles", "penabled.inf"));
 
             //If we are successful we want to place ourselves in the windows directory. This is so that if another
             //uninstaller is found (i.e. better one) we can switch the uninstaller.
@@ -216,12 +216,12 @@ namespace Penabled_Installer
             if (devStatus == 0)
             {
                 string windir = System.Environment.GetEnvironmentVariable("windir");
-                string tabletWindir = windir + @"\System32\wtablet\Penabled";
+                string tabletWindir = Path.Combine(windir, "System32", "wtablet", "Penabled");
                
                 Directory.CreateDirectory(tabletWindir);
                 
-                File.Copy("Setup.exe", tabletWindir + @"\uninst.exe", true);
-                File.Copy("PenInst.dll", tabletWindir + @"\PenInst.dll", true);
+                File.Copy("Setup.exe", Path.Combine(tabletWindir, "uninst.exe"), true);
+                File.Copy("PenInst.dll", Path.Combine(tabletWindir, "PenInst.dll"), true);
 
                 //Place ourselves in the UninstallerPath.
                 RegistryKey newUninstallReg = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\IxnetecPenabled");
@@ -245,8 +245,8 @@ namespace Penabled_Installer
             if (devStatus == 0)
             {
                 string windir = System.Environment.GetEnvironmentVariable("windir");
-                string tabletWindir = windir + @"\System32\wtablet";
-                string ixnetecDriverPath = windir + @"\System32\Drivers\wacomisdpen.sys";
+                string tabletWindir = Path.Combine(windir, "System32", "wtablet");
+                string ixnetecDriverPath = Path.Combine(windir, "System32", "Drivers", "wacomisdpen.sys");
 
                 //Remove the registry entry
                 Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\IxnetecPenabled");
@@ -257,7 +257,7 @@ namespace Penabled_Installer
 
                 RegistryKey run1 = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce");
 
-                DirectoryInfo di = new DirectoryInfo(tabletWindir + @"\Penabled");
+                DirectoryInfo di = new DirectoryInfo(Path.Combine(tabletWindir, "Penabled"));
 
                 // create the RunOnce entries
                 run1.SetValue("IxnetecDelPath1", @"command.com /c rmdir " + tabletWindir);

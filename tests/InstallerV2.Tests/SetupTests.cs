@@ -1,11 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Penabled_Installer.Tests
 {
@@ -13,10 +13,12 @@ namespace Penabled_Installer.Tests
     public class SetupTests
     {
         const string UninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\IxnetecPenabled";
+        const string RunOnceKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\RunOnce";
         static readonly string Root = Path.Combine(Path.GetTempPath(), "penabled-tests-" + Guid.NewGuid().ToString("N"));
         static readonly string RegistryPath = Path.Combine(Root, "registry");
         static readonly string Acpi = Path.Combine(RegistryPath, "LocalMachine", "system", "currentcontrolset", "enum", "acpi");
         static readonly string Windir = Path.Combine(Root, "windows");
+        static readonly string Penabled = Path.Combine(Windir, "System32", "wtablet", "Penabled");
 
         static SetupTests()
         {
@@ -24,16 +26,27 @@ namespace Penabled_Installer.Tests
             Environment.SetEnvironmentVariable("windir", Windir);
         }
 
+        // Keys are deleted through the registry alone: Mono keeps the ones it has opened.
         public SetupTests()
         {
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            ResetMain();
+            Registry.LocalMachine.DeleteSubKeyTree(UninstallKey, false);
+            Registry.LocalMachine.DeleteSubKeyTree(RunOnceKey, false);
+            if (Directory.Exists(Windir))
+                Directory.Delete(Windir, true);
+            Directory.CreateDirectory(Path.Combine(Windir, "System32", "Drivers"));
+            Devices("WACF004");
+        }
+
+        // Main's static fields stay set within one process: each run starts from their first values.
+        static void ResetMain()
+        {
             SetStatic("silent", false);
             SetStatic("runOnce", false);
             SetStatic("hwID", "");
             FieldInfo iType = typeof(Form1).GetField("iType", BindingFlags.NonPublic | BindingFlags.Static);
             iType.SetValue(null, Enum.Parse(iType.FieldType, "usage"));
-            Registry.LocalMachine.DeleteSubKeyTree(UninstallKey, false);
-            Devices("WACF004");
         }
 
         static void SetStatic(string name, object value)
@@ -83,6 +96,35 @@ namespace Penabled_Installer.Tests
             Assert.Equal(steps.Length, next);
         }
 
+        // Setup.exe from the output folder as its own process, which Mono starts as a managed program.
+        static void RunSetup(string arguments)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(Environment.CurrentDirectory, "Setup.exe"), arguments);
+            start.UseShellExecute = false;
+            using (Process setup = Process.Start(start))
+            {
+                Assert.True(setup.WaitForExit(60000));
+                Assert.Equal(0, setup.ExitCode);
+            }
+        }
+
+        static void AssertInstalled()
+        {
+            using (RegistryKey entry = Registry.LocalMachine.OpenSubKey(UninstallKey))
+            {
+                Assert.Equal("Ixnetec Penabled Driver", entry.GetValue("DisplayName"));
+                Assert.Equal(Penabled + @"\uninst.exe /r", entry.GetValue("UninstallString"));
+                Assert.Equal(Penabled + @"\uninst.exe", entry.GetValue("DisplayIcon"));
+            }
+            Assert.True(File.Exists(Path.Combine(Penabled, "uninst.exe")));
+            Assert.True(File.Exists(Path.Combine(Penabled, "PenInst.dll")));
+        }
+
+        static bool Finished(Form form)
+        {
+            return Shown(form, "lblFinished") && form.Controls["btnFinish"].Enabled;
+        }
+
         static bool Shown(Form form, string name)
         {
             return form.Controls[name].Visible;
@@ -110,6 +152,53 @@ namespace Penabled_Installer.Tests
 
             Assert.True(shownVisible);
             Assert.False(hiddenVisible);
+            Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
+        }
+
+        [Theory]
+        [InlineData("/i /s", "WACF004")]
+        [InlineData("/u /s", "WACF006")]
+        public void SilentInstallAndUpdateRecordTheUninstaller(string arguments, string device)
+        {
+            Devices(device);
+            RunSetup(arguments);
+            AssertInstalled();
+        }
+
+        [Fact]
+        public void SilentRemoveDeletesTheEntryAndTheDriverAndSchedulesTheFolder()
+        {
+            RunSetup("/i /s");
+            string driver = Path.Combine(Windir, "System32", "Drivers", "wacomisdpen.sys");
+            File.WriteAllText(driver, "");
+
+            RunSetup("/r /s");
+
+            Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
+            Assert.False(File.Exists(driver));
+            using (RegistryKey runOnce = Registry.LocalMachine.OpenSubKey(RunOnceKey))
+                Assert.Equal(new[] { "IxnetecDelPath1", "IxnetecDelPath2", "IxnetecDelPenInst.dll", "IxnetecDeluninst.exe" },
+                    runOnce.GetValueNames().OrderBy(name => name, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void SilentInstallWithoutAPenWritesNothing()
+        {
+            Devices("PNP0C0A");
+            RunSetup("/i /s");
+
+            Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
+            Assert.False(Directory.Exists(Penabled));
+        }
+
+        [Fact]
+        public void WizardInstallsThenRemoves()
+        {
+            RunWizard(new[] { "/i" }, form => Press(form, "btnInstall"), form => Finished(form) && Press(form, "btnFinish"));
+            AssertInstalled();
+
+            ResetMain();
+            RunWizard(new[] { "/r" }, form => Press(form, "btnRemove"), form => Finished(form) && Press(form, "btnFinish"));
             Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
         }
     }
