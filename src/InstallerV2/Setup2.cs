@@ -95,7 +95,7 @@ namespace Penabled_Installer
 		[STAThread]
 		static void Main(string[] args)
 		{
-            string adminGroup = "BUILTIN\\Administrators";
+            WindowsBuiltInRole adminGroup = WindowsBuiltInRole.Administrator;
             WindowsIdentity identity = WindowsIdentity.GetCurrent();
             WindowsPrincipal principal = new WindowsPrincipal(identity);
             bool isAdmin = principal.IsInRole(adminGroup);
@@ -154,13 +154,13 @@ namespace Penabled_Installer
                     switch (iType)
                     {
                         case installType.install:
-                            doInstall();
+                            Environment.ExitCode = (int)doInstall();
                             break;
                         case installType.update:
-                            doUpdate();
+                            Environment.ExitCode = (int)doUpdate();
                             break;
                         case installType.remove:
-                            doRemove();
+                            Environment.ExitCode = (int)doRemove();
                             break;
                         default:
                             break;
@@ -249,7 +249,7 @@ namespace Penabled_Installer
                 string ixnetecDriverPath = Path.Combine(windir, "System32", "Drivers", "wacomisdpen.sys");
 
                 //Remove the registry entry
-                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\IxnetecPenabled");
+                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\IxnetecPenabled", false);
 
                 File.Delete(ixnetecDriverPath);
               
@@ -263,7 +263,7 @@ namespace Penabled_Installer
                 run1.SetValue("IxnetecDelPath1", @"command.com /c rmdir " + tabletWindir);
                 run1.SetValue("IxnetecDelPath2", @"command.com /c rmdir " + tabletWindir + @"\Penabled");
 
-                FileInfo[] rgFiles = di.GetFiles();
+                FileInfo[] rgFiles = di.Exists ? di.GetFiles() : new FileInfo[0];
 
                 foreach (FileInfo fi in rgFiles)
                 {
@@ -396,19 +396,20 @@ namespace Penabled_Installer
         private void timerStartInstall_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             timerStartInstall.Enabled = false;
+            uint devStatus = 0;
             if (!runOnce)
             {
                 runOnce = true;
                 switch (iType)
                 {
                     case installType.install:
-                        doInstall();
+                        devStatus = doInstall();
                         break;
                     case installType.update:
-                        doUpdate();
+                        devStatus = doUpdate();
                         break;
                     case installType.remove:
-                        doRemove();
+                        devStatus = doRemove();
                         break;
                     default:
                         return;
@@ -420,6 +421,8 @@ namespace Penabled_Installer
             lblRemoveProgress.Visible = false;
             lblInstructionsRemove.Visible = false;
             lblInstructionsInstall.Visible = false;
+            if (devStatus != 0)
+                lblFinished.Text = "Setup failed with error 0x" + devStatus.ToString("X8") + ". Click Finish to close.";
             lblFinished.Visible = true;
         }
 	}

@@ -96,15 +96,16 @@ namespace Penabled_Installer.Tests
             Assert.Equal(steps.Length, next);
         }
 
-        // Setup.exe from the output folder as its own process, which Mono starts as a managed program.
-        static void RunSetup(string arguments)
+        // Setup.exe from the output folder as its own process, which Mono starts as a managed program;
+        // its exit code is the device installer's status, 0 for success.
+        static void RunSetup(string arguments, bool succeeds = true)
         {
             ProcessStartInfo start = new ProcessStartInfo(Path.Combine(Environment.CurrentDirectory, "Setup.exe"), arguments);
             start.UseShellExecute = false;
             using (Process setup = Process.Start(start))
             {
                 Assert.True(setup.WaitForExit(60000));
-                Assert.Equal(0, setup.ExitCode);
+                Assert.Equal(succeeds, setup.ExitCode == 0);
             }
         }
 
@@ -165,10 +166,13 @@ namespace Penabled_Installer.Tests
             AssertInstalled();
         }
 
-        [Fact]
-        public void SilentRemoveDeletesTheEntryAndTheDriverAndSchedulesTheFolder()
+        [Theory]
+        [InlineData(true, new[] { "IxnetecDelPath1", "IxnetecDelPath2", "IxnetecDelPenInst.dll", "IxnetecDeluninst.exe" })]
+        [InlineData(false, new[] { "IxnetecDelPath1", "IxnetecDelPath2" })]
+        public void SilentRemoveDeletesTheEntryAndTheDriverAndSchedulesTheFolder(bool installed, string[] scheduled)
         {
-            RunSetup("/i /s");
+            if (installed)
+                RunSetup("/i /s");
             string driver = Path.Combine(Windir, "System32", "Drivers", "wacomisdpen.sys");
             File.WriteAllText(driver, "");
 
@@ -177,15 +181,14 @@ namespace Penabled_Installer.Tests
             Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
             Assert.False(File.Exists(driver));
             using (RegistryKey runOnce = Registry.LocalMachine.OpenSubKey(RunOnceKey))
-                Assert.Equal(new[] { "IxnetecDelPath1", "IxnetecDelPath2", "IxnetecDelPenInst.dll", "IxnetecDeluninst.exe" },
-                    runOnce.GetValueNames().OrderBy(name => name, StringComparer.Ordinal));
+                Assert.Equal(scheduled, runOnce.GetValueNames().OrderBy(name => name, StringComparer.Ordinal));
         }
 
         [Fact]
         public void SilentInstallWithoutAPenWritesNothing()
         {
             Devices("PNP0C0A");
-            RunSetup("/i /s");
+            RunSetup("/i /s", false);
 
             Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
             Assert.False(Directory.Exists(Penabled));
@@ -199,6 +202,22 @@ namespace Penabled_Installer.Tests
 
             ResetMain();
             RunWizard(new[] { "/r" }, form => Press(form, "btnRemove"), form => Finished(form) && Press(form, "btnFinish"));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
+        }
+
+        [Fact]
+        public void WizardShowsTheDeviceInstallersFailure()
+        {
+            // No InstFiles\penabled.inf here, so the device installer answers ERROR_FILE_NOT_FOUND.
+            Environment.CurrentDirectory = Root;
+            string finished = null;
+            RunWizard(new[] { "/i" }, form => Press(form, "btnInstall"), form =>
+            {
+                finished = form.Controls["lblFinished"].Text;
+                return Finished(form) && Press(form, "btnFinish");
+            });
+
+            Assert.StartsWith("Setup failed with error 0x00000002.", finished);
             Assert.Null(Registry.LocalMachine.OpenSubKey(UninstallKey));
         }
     }
